@@ -159,12 +159,14 @@ namespace LCSWin
 
 
 		/// <summary>
-		/// Only the static sizes and cfs change here; CreateNewXCS builds a system for them.
+		/// Only the static sizes, the minimum number of actions in a match set (Woods sets 8 of
+		/// them, the multiplexer has 2) and cfs change here; CreateNewXCS builds a system for them.
 		/// </summary>
 		public void SetMUX6XCS()
 		{
 			XCSParameters.ConditionSize = 6;
 			XCSParameters.ActionSize = 1;
+			XCSParameters.TauMinMatchSetActions = 2;
 			cfs = CFS.XCS;
 		}
 
@@ -173,6 +175,7 @@ namespace LCSWin
 		{
 			XCSParameters.ConditionSize = 11;
 			XCSParameters.ActionSize = 1;
+			XCSParameters.TauMinMatchSetActions = 2;
 			cfs = CFS.XCS;
 		}
 
@@ -196,7 +199,7 @@ namespace LCSWin
 		public void CreateNewXCS()
 		{
 			iterationXCS = 0;
-			countXCS = 0;
+			countTotalXCS = countXCS = 0;
 			xcs = new XCSClassifierSystem();
 		}
 

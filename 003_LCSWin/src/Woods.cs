@@ -257,7 +257,8 @@ namespace LCSWin
 		{
 			if (cfs == CFS.ZCS)
 			{
-				// The sizes are restored because MuxProblem may have changed the shared statics.
+				// The sizes (and for XCS the minimum number of actions in a match set) are restored
+				// because MuxProblem may have changed the shared statics.
 				ZCSParameters.CondSize = 16;
 				ZCSParameters.ActSize = 3;
 				zcs = new ZCSClassifierSystem();
@@ -267,6 +268,7 @@ namespace LCSWin
 			{
 				XCSParameters.ConditionSize = 16;
 				XCSParameters.ActionSize = 3;
+				XCSParameters.TauMinMatchSetActions = 8;
 				xcs = new XCSClassifierSystem();
 				iterationXCS = 0;
 			}
