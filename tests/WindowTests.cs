@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
+using Classifier_System;
 using LCSWin;
 using Xunit;
 
@@ -31,6 +32,10 @@ namespace LCSTests
                 try
                 {
                     Directory.SetCurrentDirectory(ProgramRunner.OutputFolder("003_LCSWin"));
+                    // Other tests change the shared parameter classes; the window starts, as the
+                    // program does, on their first values.
+                    typeof(ZCSParameters).TypeInitializer.Invoke(null, null);
+                    typeof(XCSParameters).TypeInitializer.Invoke(null, null);
                     using (form = new Form1())
                     {
                         form.Show();
