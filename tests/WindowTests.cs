@@ -109,12 +109,12 @@ namespace LCSTests
                     Assert.Single(Text("lblGrid"), '+');
 
                     // A step after the food is found first puts the food back and the agent on a
-                    // new cell.
+                    // new cell, from where it may find the food again at once.
                     for (int i = 0; i < 1000 && Text("lblResult") != "Hrana pronadjena!"; i++)
                         Click("btnStep");
                     Assert.DoesNotContain("H", Text("lblGrid"));
                     Click("btnStep");
-                    Assert.Single(Text("lblGrid"), 'H');
+                    Assert.True(Text("lblGrid").Contains("H") || Text("lblResult") == "Hrana pronadjena!", Text("lblGrid"));
 
                     int time = Time();
                     Click("btnFindFood");
