@@ -50,11 +50,15 @@ namespace LCSTests
         }
 
         [Fact]
-        public void WoodsXcsWithDefaultParametersRunsToItsEnd()
+        public void WoodsXcsWithDefaultParametersLearnsAndKeepsLearning()
         {
-            string output = ProgramRunner.Run(Console, "LCSConsole.exe", "1 2 300 N N");
+            string output = ProgramRunner.Run(Console, "LCSConsole.exe", "1 2 1500 N N");
 
-            Assert.Equal(3, WoodsAverages(output).Length);
+            // Unpaid food keeps the averages near 30; undeletable offspring send them up after
+            // about 800 trainings.
+            double[] averages = WoodsAverages(output);
+            Assert.Equal(15, averages.Length);
+            Assert.True(averages.Skip(12).Max() < 8, string.Join(" ", averages));
             Assert.Equal(5, Regex.Matches(output, Regex.Escape("* oo+ *")).Count);
         }
 

@@ -78,6 +78,27 @@ namespace LCSTests
         }
 
         [Fact]
+        public void XcsGeneticAlgorithmDrawsItsCrossoverPoint()
+        {
+            XCSParameters.rand = new MersenneTwister(3);
+            XCSParameters.ConditionSize = 6;
+            XCSParameters.ActionSize = 1;
+            XCSParameters.TauMinMatchSetActions = 2;
+            XCSParameters.CrossPoint = 1;
+            XCSClassifierSystem xcs = new XCSClassifierSystem();
+
+            HashSet<int> points = new HashSet<int>();
+            for (ulong state = 0; state < 2000; state++)
+            {
+                xcs.DetermineAction(state, true);
+                xcs.RecieveReward(0, 1, true);
+                points.Add(XCSParameters.CrossPoint);
+            }
+            Assert.True(points.Count > 1);
+            Assert.All(points, point => Assert.InRange(point, 1, 6));
+        }
+
+        [Fact]
         public void SubsumptionNeedsTheSameActionExperienceAccuracyAndMoreGenerality()
         {
             XCSParameters.ConditionSize = 3;

@@ -108,7 +108,7 @@ namespace Classifier_System
 			this.error = _error;
 			this.payofPrediction = _payoff;
 			this.numerosity = 1;
-			this.actionSetSize = 0.0;
+			this.actionSetSize = 1.0;
 			this.experience = 0;
 			this.flags      = 0;
 			this.InMatchSet = false;
@@ -176,7 +176,8 @@ namespace Classifier_System
 
             this.experience = 0;
 			this.timestamp = time;
-            // The action set size estimate starts at 1 here but at 0 in the other constructors.
+            // The action set size estimate starts at 1, as for GA offspring, so that a rule that
+            // never joins an action set still has a deletion vote.
             this.ActionSetSize = 1;
             this.numerosity = 1;
 

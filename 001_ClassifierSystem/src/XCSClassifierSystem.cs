@@ -431,6 +431,8 @@ namespace Classifier_System
 
                 if (XCSParameters.rand.NextDouble() < XCSParameters.Kappa)
                 {
+                    // The crossover point is drawn before the parents are combined.
+                    XCSParameters.InitCrossPoint();
                     child1 = parent1 + parent2;
                     child2 = parent2 + parent1;
                 }

@@ -221,10 +221,7 @@ namespace LCSConsole
             XCSParameters.ActionSetSubsumption = (Console.ReadLine().Equals("D") ? true : false);
 
             Console.Write("Najmanji broj akcija u odgovarajucem skupu = ");
-            // This one value is written to both TauSub and TauMinMatchSetActions, replacing the
-            // TauSub entered above.
             int tau = System.Convert.ToInt32(Console.ReadLine());
-            XCSParameters.TauSub = tau;
             XCSParameters.TauMinMatchSetActions = tau;
 
             RunMux(num, CFS.XCS);

@@ -417,12 +417,12 @@ namespace LCSConsole
             }
             if (env[posx, posy] == 3)
             {
-                // The first call pays the food reward. The second call, with true as its third
-                // argument, is made only after reaching food, with a reward of 0, so it closes the
-                // trial for XCS the way Reset does for ZCS.
+                // The first call credits the previous action set. The second call, with true as
+                // its third argument, pays the food reward to the action set that reached it and
+                // closes the trial for XCS the way Reset does for ZCS.
                 xcs.RecieveReward(1000, 1, false);
                 env[posx, posy] = 2;
-                xcs.RecieveReward(0, 1, true);
+                xcs.RecieveReward(1000, 1, true);
                 return true;
             }
             else
