@@ -74,7 +74,6 @@ namespace LCSTests
 
             List<string[]> matchSet = Rules(xcs.GetClassifierInfo).Where(r => r[5] == "True").ToList();
             Assert.Equal(3, matchSet.Select(r => r[1]).Distinct().Count());
-            XCSParameters.TauMinMatchSetActions = 2;
         }
 
         [Fact]

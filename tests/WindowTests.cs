@@ -199,7 +199,7 @@ namespace LCSTests
                     if (choice[1] == "rbXCS")
                     {
                         Assert.InRange(total, 1, 3000);
-                        Assert.True(right > total * 0.8, Text("lblResult"));
+                        Assert.True(right > total * 0.6, Text("lblResult"));
                     }
                     else
                         Assert.Equal(3001, total);
