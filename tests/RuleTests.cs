@@ -98,6 +98,35 @@ namespace LCSTests
         }
 
         [Fact]
+        public void XcsExploitsOnlyAnActionThatTheMatchSetProposes()
+        {
+            XCSParameters.rand = new MersenneTwister(5);
+            XCSParameters.ConditionSize = 6;
+            XCSParameters.ActionSize = 2;
+            XCSParameters.N = 1000;
+            XCSParameters.TauMinMatchSetActions = 1;
+            XCSParameters.pInit = 0;
+            XCSParameters.pExplore = 0;
+            XCSClassifierSystem xcs = new XCSClassifierSystem();
+
+            // Every prediction is 0, as is the empty slot of an action no rule proposes.
+            for (ulong state = 0; state < 20; state++)
+            {
+                string action = Convert.ToString((int)xcs.DetermineAction(state, true), 2).PadLeft(2, '0');
+                Assert.Contains(Rules(xcs.GetClassifierInfo), r => r[5] == "True" && r[1] == action);
+            }
+            typeof(XCSParameters).TypeInitializer.Invoke(null, null);
+        }
+
+        [Fact]
+        public void MersenneTwisterBytesTakeAllValues()
+        {
+            byte[] buffer = new byte[4096];
+            new MersenneTwister(1).NextBytes(buffer);
+            Assert.Contains((byte)255, buffer);
+        }
+
+        [Fact]
         public void SubsumptionNeedsTheSameActionExperienceAccuracyAndMoreGenerality()
         {
             XCSParameters.ConditionSize = 3;
@@ -110,6 +139,8 @@ namespace LCSTests
             Assert.False(general.doesSubsume(new XCSClassifier(0x1, 0x2, 1, 1, 0, 1)));
             Assert.False(general.doesSubsume(new XCSClassifier(0x4, 0x2, 0, 1, 0, 1)));
             Assert.False(general.doesSubsume(new XCSClassifier(0x4, 0x3, 1, 1, 0, 1)));
+            // #00 with a hidden 1 under its wildcard covers 000, which 1## does not.
+            Assert.False(general.doesSubsume(new XCSClassifier(0x4, 0x4, 1, 1, 0, 1)));
 
             XCSClassifier specific = new XCSClassifier(0x4, 0x1, 1, 1, 0, 1);
             general.Experience = 20;

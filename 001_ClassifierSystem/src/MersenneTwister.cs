@@ -110,7 +110,7 @@ namespace Classifier_System
             if (minValue > maxValue)
                 throw new ArgumentOutOfRangeException();
 
-            return minValue + Next(maxValue - minValue);
+            return (int)(minValue + (long)(NextDouble() * ((long)maxValue - minValue)));
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace Classifier_System
                 throw new ArgumentNullException();
 
             for (int i = 0; i < buffer.Length; i++)
-                buffer[i] = (byte)Next(255);
+                buffer[i] = (byte)Next(256);
         }
     }
 }

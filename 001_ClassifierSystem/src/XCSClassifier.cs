@@ -222,9 +222,8 @@ namespace Classifier_System
         }
 
         /// <summary>
-        /// True only if this rule has strictly more wildcards and agrees with C on every bit this
-        /// rule cares about. C's wildcard positions are not compared, so the wildcard count alone
-        /// decides the strictness.
+        /// True only if this rule has strictly more wildcards and C cares about every bit this
+        /// rule cares about, with the same value.
         /// </summary>
         public bool isMoreGeneral(XCSClassifier C)
         {
@@ -238,7 +237,7 @@ namespace Classifier_System
             {
                 if (this.isSet(wildcardMask, i) == false)
                 {
-                    if (this.isSet(this.condition, i) != this.isSet(C.condition, i))
+                    if (C.isSet(C.wildcardMask, i) || this.isSet(this.condition, i) != this.isSet(C.condition, i))
                         return false;
                 }
             }

@@ -162,9 +162,9 @@ namespace Classifier_System
             {
                 explored = false;
                 int bestAction = 0;
-                // The search starts from slot 0 even when action 0 is absent from the match set. A
-                // larger prediction in slot 0 can therefore win without any rule proposing it.
-                double best = predictionArray[0];
+                // The search starts below every prediction, so only an action that a rule in the
+                // match set proposes can win.
+                double best = double.MinValue;
                 for (int i = 0; i < 1 << XCSParameters.ActionSize; i++)
                 {
                     if (!PASet[i])
@@ -357,13 +357,13 @@ namespace Classifier_System
             XCSClassifier maxGeneral = null;
             foreach (XCSClassifier cl in ruleSet)
             {
-                // The search is seeded with the first rule of the population, which need not be in
-                // the action set.
+                // The search is seeded with the first rule of the action set that could subsume.
+                if (!cl.InActionSet || !cl.couldSubsume())
+                    continue;
                 maxGeneral = cl;
                 break;
             }
 
-            XCSClassifier tmpMaxGeneral = maxGeneral;
             foreach (XCSClassifier cl in ruleSet)
             {
                 if (!cl.InActionSet)
@@ -379,7 +379,7 @@ namespace Classifier_System
                 }
             }
 
-            if (maxGeneral != tmpMaxGeneral)
+            if (maxGeneral != null)
             {
                 foreach (XCSClassifier cl in ruleSet)
                 {
