@@ -89,6 +89,15 @@ namespace LCSTests
             Assert.Contains("Krivo zadana putanja datoteke! Postavlja se pretpostavljena okolina!", missing);
             Assert.Contains("*******\n*     *\n* ooH *\n* ooo *\n* ooo *\n*     *\n*******", missing.Replace("\r", ""));
             Assert.Single(WoodsAverages(missing));
+
+            // A full row of trees has no cell to start on; an empty file gives the default grid.
+            File.WriteAllText(file, "....\noooo\n.H..\n");
+            foreach (string system in new[] { "1", "2" })
+                Assert.Single(WoodsAverages(ProgramRunner.Run(Console, "LCSConsole.exe", "1 " + system + " 100 D " + file + " N")));
+            File.WriteAllText(file, "");
+            string empty = ProgramRunner.Run(Console, "LCSConsole.exe", "1 1 100 D " + file + " N");
+            Assert.Contains("*******\n*     *\n* ooH *", empty.Replace("\r", ""));
+            Assert.Single(WoodsAverages(empty));
         }
 
         static double[] MuxAccuracies(string output, string system)

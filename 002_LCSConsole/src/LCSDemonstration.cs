@@ -17,9 +17,9 @@ namespace LCSConsole
             Console.WriteLine();
             Console.Write("Izbor: ");
             string s = Console.ReadLine();
-            if (s.Equals("1"))
+            if ("1".Equals(s))
                 Woods.Run();
-            else if (s.Equals("2"))
+            else if ("2".Equals(s))
                 MuxProblem.Run();
         }
     }

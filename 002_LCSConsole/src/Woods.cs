@@ -251,12 +251,14 @@ namespace LCSConsole
             env.Initialize();
             int i = 0;
             int j = 0;
+            int row = 0;
             // Cells fill in row-major order from a running index j, so cell j sits at row j /
             // sizey and column j % sizey. For example, with sizey 4, j 9 is row 2, column 1. A
-            // newline undoes its own increment of j. Any other character advances j but leaves
-            // that cell at 0, so it blocks movement. The loop does not run when sizex or sizey is
-            // zero, which covers an empty file.
-            for (i = 0; i < str.Length && sizex != 0 && sizey != 0; i++, j++)
+            // newline moves j to the start of the next row, so a short line leaves the rest of its
+            // row at 0. Any other character advances j but leaves that cell at 0, so it blocks
+            // movement. The loop does not run when sizex or sizey is zero, which covers an empty
+            // file.
+            for (i = 0; sizex != 0 && sizey != 0 && i < str.Length; i++, j++)
             {
                 // '.' is empty floor (1), 'o' is value 0, and 'H' is food (3). These codes are
                 // what State encodes and what Print draws back.
@@ -266,7 +268,7 @@ namespace LCSConsole
                     env[j / sizey, j % sizey] = 0;
                 else if (str[i] == 'H')
                     env[j / sizey, j % sizey] = 3;
-                else if (str[i] == '\n') j--;
+                else if (str[i] == '\n') j = ++row * sizey - 1;
             }
             return env;
         }
@@ -442,12 +444,13 @@ namespace LCSConsole
         public static int FindFood(ZCSClassifierSystem zcs, int[,] env, bool print)
         {
             int count = 0;
-            // The start position is a random row, then random columns in that row until one holds
-            // an empty cell (1). The agent never starts on food or on a blocked cell.
-            int posx = ZCSParameters.rand.Next(env.GetLength(0));
+            // The start position is a random row and column, drawn again until they hold an empty
+            // cell (1). The agent never starts on food or on a blocked cell.
+            int posx;
             int posy;
             do
             {
+                posx = ZCSParameters.rand.Next(env.GetLength(0));
                 posy = ZCSParameters.rand.Next(env.GetLength(1));
             } while (env[posx, posy] != 1);
             env[posx, posy] = 2;
@@ -494,10 +497,11 @@ namespace LCSConsole
             int count = 0;
             // Both versions draw from ZCSParameters.rand, so ZCS and XCS runs share one random
             // source.
-            int posx = ZCSParameters.rand.Next(env.GetLength(0));
+            int posx;
             int posy;
             do
             {
+                posx = ZCSParameters.rand.Next(env.GetLength(0));
                 posy = ZCSParameters.rand.Next(env.GetLength(1));
             } while (env[posx, posy] != 1);
             env[posx, posy] = 2;
@@ -651,7 +655,7 @@ namespace LCSConsole
                     {
                         sr = new StreamReader(Console.ReadLine());
                     }
-                    catch (FileNotFoundException)
+                    catch (Exception)
                     {
                         Console.WriteLine("Krivo zadana putanja datoteke! Postavlja se pretpostavljena okolina!");
                         sr = new StreamReader("woods1.txt");
@@ -665,6 +669,13 @@ namespace LCSConsole
                 // The grid is built once, and the same array is used for all training runs and
                 // replays. This relies on FindFood putting the food back after each run.
                 int[,] env = BuildEnvironment(sr);
+                // An empty file gives a grid with no cell to start on, so the default one is used.
+                if (env.Length == 0)
+                {
+                    sr.Close();
+                    sr = new StreamReader("woods1.txt");
+                    env = BuildEnvironment(sr);
+                }
                 if (selection.Equals("1")) WoodsZCS(env, sw, iterTren);
                 else if (selection.Equals("2")) WoodsXCS(env, sw, iterTren);
                 sr.Close();
