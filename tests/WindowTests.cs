@@ -152,7 +152,8 @@ namespace LCSTests
         public void LoadedEnvironmentIsShown()
         {
             string file = Path.Combine(Path.GetTempPath(), "lcs-window-woods.txt");
-            File.WriteAllText(file, "....\n.oH.\n....\n");
+            // A full row of trees has no cell to start on.
+            File.WriteAllText(file, "....\n.oH.\n....\noooo\n");
             InWindow(() =>
             {
                 // The timer ticks inside the file dialog's own loop: it types the path and opens.
@@ -170,9 +171,11 @@ namespace LCSTests
                 };
                 timer.Start();
                 Click("btnLoadEnvironment");
-                Assert.Equal(3, Text("lblGrid").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length);
+                Assert.Equal(4, Text("lblGrid").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length);
                 Assert.Equal("....", Regex.Replace(Text("lblGrid").Split('\n')[0], "[+]", "."));
                 Assert.Equal(".oH.", Regex.Replace(Text("lblGrid").Split('\n')[1], "[+]", "."));
+                Run(30);
+                Assert.Matches(@"^Prosjek koraka do hrane na 30 uzoraka = ", Text("lblResult"));
             });
         }
 

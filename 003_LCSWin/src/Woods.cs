@@ -143,15 +143,18 @@ namespace LCSWin
 			env = new int[rows,cols];
 			env.Initialize();
 
-			// The rows and cols checks avoid dividing by zero on an empty file. Newlines take no
-			// grid cell.
-			for (int i = 0, j = 0; ((i < current.Length)&&(rows != 0)&&(cols != 0)); i++, j++)
+			// The rows and cols checks come first, so an empty file is neither read nor divided by.
+			// A newline takes no grid cell and moves j to the start of the next row, so a short
+			// line leaves the rest of its row at 0.
+			for (int i = 0, j = 0, row = 0; ((rows != 0)&&(cols != 0)&&(i < current.Length)); i++, j++)
 				if (current[i] == '.') env[j/cols,j%cols] = 1;
 				else if (current[i] == 'o') env[j/cols,j%cols] = 0;
 				else if (current[i] == 'H') env[j/cols,j%cols] = 3;
-				else if (current[i] == '\n') j--;
+				else if (current[i] == '\n') j = ++row*cols - 1;
 			
-			DeterminePos();
+			// An empty file leaves no cell to start on, so the default grid is loaded instead.
+			if (env.Length == 0) CreateNewEnvironment();
+			else DeterminePos();
 		}
 
 
@@ -302,10 +305,10 @@ namespace LCSWin
 
 		private void DeterminePos()
 		{
-			// The row is drawn once; only the column is redrawn until a free (1) cell is hit.
-			posx = ZCSParameters.rand.Next(env.GetLength(0));
+			// The row and the column are drawn again until they hit a free (1) cell.
 			do
 			{
+				posx = ZCSParameters.rand.Next(env.GetLength(0));
 				posy = ZCSParameters.rand.Next(env.GetLength(1));
 			} while (env[posx,posy] != 1);
 			
