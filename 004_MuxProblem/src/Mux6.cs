@@ -162,8 +162,8 @@ namespace Mux_Problem
             Console.Write("Izbor: ");
             opcija = Console.ReadLine();
 
-            // ReadLine returns null at end of input, and Equals on it would throw.
-            if (opcija.Equals("1"))
+            // ReadLine returns null at end of input, which matches no option and ends the program.
+            if ("1".Equals(opcija))
             {
                 DefParam();
                 RunZCS(0);
@@ -171,7 +171,7 @@ namespace Mux_Problem
                 Console.WriteLine("Pritisni tipku za izlaz.");
                 Console.ReadKey();
             }
-            else if (opcija.Equals("2"))
+            else if ("2".Equals(opcija))
             {
                 SetParam();
                 Console.WriteLine();
