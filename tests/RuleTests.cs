@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Classifier_System;
 using Xunit;
 
@@ -148,6 +150,23 @@ namespace LCSTests
             general.Experience = 21;
             general.Eps = 10;
             Assert.False(general.doesSubsume(specific));
+
+            // Action-set subsumption: 1## absorbs both 1#0 and 10#, which follow each other in
+            // the population.
+            general = new XCSClassifier(0x4, 0x3, 1, 1, 0, 1);
+            general.Experience = 21;
+            XCSParameters.TauMinMatchSetActions = 1;
+            XCSParameters.pExplore = 0;
+            XCSParameters.ActionSetSubsumption = true;
+            XCSClassifierSystem xcs = new XCSClassifierSystem();
+            object ruleSet = typeof(XCSClassifierSystem).GetField("ruleSet", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(xcs);
+            ArrayList population = (ArrayList)ruleSet.GetType().GetField("population").GetValue(ruleSet);
+            population.AddRange(new[] { general, new XCSClassifier(0x4, 0x2, 1, 1, 0, 1), new XCSClassifier(0x4, 0x1, 1, 1, 0, 1) });
+            xcs.DetermineAction(0x4, true);
+            xcs.RecieveReward(1, 1, true);
+            Assert.Single(population);
+            Assert.Equal(3, general.N);
+            typeof(XCSParameters).TypeInitializer.Invoke(null, null);
         }
 
         static double[] Strengths(ZCSClassifierSystem zcs)

@@ -381,7 +381,8 @@ namespace Classifier_System
 
             if (maxGeneral != null)
             {
-                foreach (XCSClassifier cl in ruleSet)
+                // A copy is walked, because Remove moves the next rule into the removed one's slot.
+                foreach (XCSClassifier cl in ruleSet.population.ToArray())
                 {
                     if (!cl.InActionSet)
                         continue;
