@@ -12,7 +12,7 @@ namespace LCSTests
     /// </summary>
     public class ConsoleJobTests
     {
-        const string Console = "002_LCSConsole";
+        const string Console = "LCSConsole";
         const string ZcsParameters = "400 20 0.2 0.71 0.1 0.333 0.125 0.5 0.002 0.5 0.5";
         const string XcsParameters = "1000 0.1 0.2 0.71 0.1 10 0.8 0.04 5 12 20 20 0.3 10 0 0.01 D N";
 
@@ -142,11 +142,11 @@ namespace LCSTests
         public void Mux6ProgramReportsRisingAccuracyAndTakesTypedInParameters()
         {
             string line = "Postotak tocnosti ZCS-a na 1000 uzoraka";
-            double[] accuracies = Numbers(ProgramRunner.Run("004_MuxProblem", "MuxProblem.exe", "1"), line);
+            double[] accuracies = Numbers(ProgramRunner.Run("MuxProblem", "MuxProblem.exe", "1"), line);
             Assert.Equal(49, accuracies.Length);
             Assert.True(accuracies.Skip(44).Average() > accuracies.Take(5).Average() + 10, string.Join(" ", accuracies));
 
-            string typed = ProgramRunner.Run("004_MuxProblem", "MuxProblem.exe", "2 20000 400 20 0.8 0.1 0.333 0.125 0.5 0.002 0.75 0.5");
+            string typed = ProgramRunner.Run("MuxProblem", "MuxProblem.exe", "2 20000 400 20 0.8 0.1 0.333 0.125 0.5 0.002 0.75 0.5");
             Assert.Equal(19, Numbers(typed, line).Length);
         }
     }

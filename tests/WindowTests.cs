@@ -31,7 +31,7 @@ namespace LCSTests
             {
                 try
                 {
-                    Directory.SetCurrentDirectory(ProgramRunner.OutputFolder("003_LCSWin"));
+                    Directory.SetCurrentDirectory(ProgramRunner.OutputFolder("LCSWin"));
                     // Other tests change the shared parameter classes; the window starts, as the
                     // program does, on their first values.
                     typeof(ZCSParameters).TypeInitializer.Invoke(null, null);
@@ -170,6 +170,9 @@ namespace LCSTests
                     AllControls(dialog).OfType<Button>().Single(b => b.Text.Replace("&", "") == "Open").PerformClick();
                 };
                 timer.Start();
+                // Mono's dialog otherwise opens in the folder it last used, and hangs where that
+                // folder is gone.
+                ((OpenFileDialog)typeof(Form1).GetField("openFileDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).InitialDirectory = Path.GetTempPath();
                 Click("btnLoadEnvironment");
                 Assert.Equal(4, Text("lblGrid").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length);
                 Assert.Equal("....", Regex.Replace(Text("lblGrid").Split('\n')[0], "[+]", "."));
