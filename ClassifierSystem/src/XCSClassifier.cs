@@ -146,27 +146,27 @@ namespace Classifier_System
 
             // construct random action
             // first count the actions that are not yet present
-            int nrOfCtions = 0;
+            int nrOfActions = 0;
             // presentActions needs 2^ActionSize entries; true marks an action already in the match
             // set.
-            for (int i = 0; i < (0x1 << (int)XCSParameters.ActionSize); i++)
+            for (int i = 0; i < (0x1 << XCSParameters.ActionSize); i++)
             {
                 if (presentActions[i] == false)
-                    nrOfCtions++;
+                    nrOfActions++;
             }
 
             // chose randomly from the missing actions
-            int choice = XCSParameters.rand.Next(nrOfCtions);
+            int choice = XCSParameters.rand.Next(nrOfActions);
             // Starting at -1 makes the counter the zero-based rank of each missing action, which
             // is compared with choice. Example: present = {T,F,T,F} and choice 1 gives action 3.
-            nrOfCtions = -1;
+            nrOfActions = -1;
 
-            for (int i = 0; i < (0x1 << (int)XCSParameters.ActionSize); i++)
+            for (int i = 0; i < (0x1 << XCSParameters.ActionSize); i++)
             {
                 if (presentActions[i] == false)
                 {
-                    nrOfCtions++;
-                    if (nrOfCtions == choice)
+                    nrOfActions++;
+                    if (nrOfActions == choice)
                         this.action = (ulong)i;
                 }
             }

@@ -177,7 +177,7 @@ namespace Classifier_System
                 }
                 return (ulong)bestAction;
             }
-            return (ulong)642;
+            return 642;
         }
 
         private void GenerateActionSet(ulong action)

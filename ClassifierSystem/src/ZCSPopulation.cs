@@ -120,7 +120,7 @@ namespace Classifier_System
             ulong cur = 1;
             // Walks the bits from 1 up to but not including 1<<CondSize, so each condition bit
             // becomes a wildcard with probability Pwld.
-            while (((ulong)cur ^ ((ulong)1 << ZCSParameters.CondSize)) != 0)
+            while ((cur ^ ((ulong)1 << ZCSParameters.CondSize)) != 0)
             {
                 if (ZCSParameters.rand.NextDouble() < ZCSParameters.Pwld)
                     conditions = conditions | cur;
@@ -128,7 +128,7 @@ namespace Classifier_System
             }
 
             cur = 1;
-            while (((ulong)cur ^ ((ulong)1 << ZCSParameters.ActSize)) != 0)
+            while ((cur ^ ((ulong)1 << ZCSParameters.ActSize)) != 0)
             {
                 if (ZCSParameters.rand.NextDouble() < 0.5)
                     actions = actions | cur;
