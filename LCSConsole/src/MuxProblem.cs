@@ -221,8 +221,7 @@ namespace LCSConsole
             XCSParameters.ActionSetSubsumption = (Console.ReadLine().Equals("D") ? true : false);
 
             Console.Write("Najmanji broj akcija u odgovarajucem skupu = ");
-            int tau = System.Convert.ToInt32(Console.ReadLine());
-            XCSParameters.TauMinMatchSetActions = tau;
+            XCSParameters.TauMinMatchSetActions = System.Convert.ToInt32(Console.ReadLine());
 
             RunMux(num, CFS.XCS);
         }

@@ -182,8 +182,7 @@ namespace LCSConsole
             Console.Write("Koristiti postupak Action Set Subsamtion (D - da,(Ostalo) - ne)? ");
             XCSParameters.ActionSetSubsumption = (Console.ReadLine().Equals("D") ? true : false);
             Console.Write("Najmanji broj akcija u odgovarajucem skupu = ");
-            int min = Convert.ToInt32(Console.ReadLine());
-            XCSParameters.TauMinMatchSetActions = min;
+            XCSParameters.TauMinMatchSetActions = Convert.ToInt32(Console.ReadLine());
         }
        
         /// <summary>
@@ -319,8 +318,8 @@ namespace LCSConsole
             if (posx == sizex || posy == sizey) throw new ArgumentException();
             ulong inp = State(env, posx, posy);
             ulong action = zcs.DetermineAction(inp);
-            // The old cell is cleared to empty before moving. If the move is refused, line 328 or
-            // 390 puts the marker back on the same cell.
+            // The old cell is cleared to empty before moving. If the move is refused, the marker is
+            // put back on the same cell below.
             env[posx, posy] = 1;
             // Actions 0 to 7 name the neighbours in the same order State reads them, so action k
             // moves to the cell encoded in bit pair k from the top. Three action bits give exactly
