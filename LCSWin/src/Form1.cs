@@ -73,7 +73,7 @@ namespace LCSWin
 		{
 			if (rbWoods.Checked)
 			{
-				if (woods.Found) woods.ResSet();
+				if (woods.Found) woods.Reset();
 				lblResult.Text = (woods.StepInto() ? "Hrana pronadjena!" : "");
 			}
 			else mux.StepInto();
@@ -82,7 +82,7 @@ namespace LCSWin
 
 		private void btnFindFood_Click(object sender, EventArgs e)
 		{
-			if (woods.Found) woods.ResSet();
+			if (woods.Found) woods.Reset();
 			lblResult.Text = "Broj koraka do hrane = " + woods.FindFood();
 			ShowState();
 		}
@@ -96,7 +96,7 @@ namespace LCSWin
 			Cursor = Cursors.WaitCursor;
 			if (rbWoods.Checked)
 			{
-				if (woods.Found) woods.ResSet();
+				if (woods.Found) woods.Reset();
 				double steps = 0;
 				for (int i = 0; i < count; i++)
 					steps += woods.FindFood();

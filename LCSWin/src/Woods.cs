@@ -168,7 +168,7 @@ namespace LCSWin
 				steps++;
 				if (StepInto())
 				{
-					ResSet();
+					Reset();
 					return steps;
 				}
 			}
@@ -182,7 +182,7 @@ namespace LCSWin
 
 			int rows = env.GetLength(0), cols = env.GetLength(1);
 			ulong state = State();
-			ulong action = (cfs == CFS.ZCS ? zcs.DetermineAction(state) : (ulong)xcs.DetermineAction(state, false));
+			ulong action = (cfs == CFS.ZCS ? zcs.DetermineAction(state) : xcs.DetermineAction(state, false));
 			// The agent mark is cleared before moving; the cell it ends on is marked 2 below.
 			env[posx,posy] = 1;
 
@@ -202,7 +202,7 @@ namespace LCSWin
 				found = true;
 				if (cfs == CFS.ZCS) zcs.ReceiveReward(1000.0, 1);
 				else xcs.RecieveReward(1000.0, 1, true);
-				// Marking the cell 2 hides the food; ResSet writes 3 back at this cell.
+				// Marking the cell 2 hides the food; Reset writes 3 back at this cell.
 				env[posx,posy] = 2;
 				return true;
 			}
@@ -245,7 +245,7 @@ namespace LCSWin
 		}
 
 
-		public void ResSet()
+		public void Reset()
 		{
 			// The agent is expected to be on the food cell, as it is after StepInto returns true.
 			env[posx,posy] = 3;
